@@ -5,7 +5,7 @@ using System.Linq;
 
 namespace NorleRio
 {
-    class Stage
+    public class Stage
     {
         SqlStmt stmt;
 
