@@ -25,7 +25,7 @@ namespace StageOne.Properties {
         
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("objects")]
+        [global::System.Configuration.DefaultSettingValueAttribute("./objects")]
         public string ObjectDPath {
             get {
                 return ((string)(this["ObjectDPath"]));
