@@ -9,8 +9,9 @@ namespace NorleRio
         public static string ExportCSV(DataTable data, string aPath)
         {            
             // GetTempFileName creates an empty file in the temp folder just to obtain a unique
-            // name, and only that name is reused here.
+            // name; only that name is reused here, and the file is deleted.
             string name = System.IO.Path.GetTempFileName();
+            myFile.Delete(name);
             if (!aPath.EndsWith("\\")) aPath += "\\";
             String filepath = System.IO.Path.GetFileNameWithoutExtension(name) + ".csv";
 
@@ -32,12 +33,12 @@ namespace NorleRio
                         // First we will write the headers.
                         string stOutput = string.Empty;
 
-                        // Values are joined with commas and no quoting, so a comma or line break
-                        // inside a value shifts the columns.
+                        // Values are joined with commas; one holding a comma, quote or line break
+                        // is quoted.
                         for (int i = 0; i < data.Columns.Count; i++)
                         {
                             if (i > 0) stOutput += ",";
-                            stOutput += data.Columns[i].ColumnName;
+                            stOutput += CsvField(data.Columns[i].ColumnName);
                         }
                         sw.WriteLine(stOutput);
 
@@ -48,7 +49,7 @@ namespace NorleRio
                             for (int i = 0; i < data.Columns.Count; i++)
                             {
                                 if (i > 0) stOutput += ",";
-                                stOutput += dr[i];
+                                stOutput += CsvField(dr[i].ToString());
                             }
                             sw.WriteLine(stOutput);
                         }
@@ -66,10 +67,19 @@ namespace NorleRio
             }
             catch
             {
+                filepath = null;
             }
-            // Only the file name is returned, not the full path. Any failure is swallowed, so the
-            // name comes back even when no file was written.
+            // Only the file name is returned, not the full path; null when no file was written.
             return filepath;
+        }
+
+        private static string CsvField(string value)
+        {
+            if (value.IndexOfAny(new char[] { ',', '"', '\r', '\n' }) >= 0)
+            {
+                value = "\"" + value.Replace("\"", "\"\"") + "\"";
+            }
+            return value;
         }
     }
 }

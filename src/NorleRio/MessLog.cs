@@ -35,7 +35,7 @@ namespace NorleRio
             }
 
             // must be a full Pathname
-            if (!(fLogFileName.StartsWith("\\") || fLogFileName.Substring(1, 1) == ":"))
+            if (!(fLogFileName.StartsWith("\\") || fLogFileName.IndexOf(':') == 1))
             {
                 // prepend Executable Directory as Base
                 fLogFileName = ApplicationPath() + fLogFileName;
@@ -216,8 +216,6 @@ namespace NorleRio
                 {
                     // get messages
                     saMsg = this.ToArray();
-                    // Cleared before writing, so a batch whose write fails is lost.
-                    this.Clear();   // empty message queue
 
                     // see if new day
                     checkDateChange();
@@ -247,6 +245,8 @@ namespace NorleRio
                                 }
                             }
                         }
+                        // Kept when the write fails, so the batch is tried again at the next flush.
+                        this.Clear();   // empty message queue
                     }
                     catch { }
                 }

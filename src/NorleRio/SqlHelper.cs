@@ -144,9 +144,7 @@ namespace NorleRio
                 ColumnList.Add(CheckCols(colName.ToLower()));
                 ValueList.Add(CheckVals(valuetrim, colName));
                 QuotedList.Add(quotes);
-                // This returns the count (index plus one), not the index itself, unlike the path
-                // that finds an existing column.
-                i = ColumnList.Count;
+                i = ColumnList.Count - 1;
             }
             return i;
         }
@@ -328,9 +326,8 @@ namespace NorleRio
                             {
                                 string s1 = v;
                                 int pn = v.IndexOf('.'); //search for decimal point
-                                // A leading point gets the full length as pn; when there is no
-                                // point, pn stays -1 and the cap is never applied.
-                                if (pn == 0)
+                                // With no point the whole value is the integer part.
+                                if (pn == -1)
                                 {
                                     pn = s1.Length;
                                 }
@@ -595,7 +592,7 @@ namespace NorleRio
                 // while BuildInsert and BuildUpdate cannot.
                 ValueList.Add(items);
                 QuotedList.Add(quotes);
-                i = ColumnList.Count;
+                i = ColumnList.Count - 1;
             }
             return i;
         }

@@ -27,12 +27,12 @@ namespace NorleRio
         }
 
         /// <summary>
-        /// Encrypts a string with specified password and salt
+        /// Encrypts a string with specified password and salt; null when it cannot be encrypted
         /// </summary>
         /// <param name="s">string to encrypt</param>
         public static string Encrypt(string s, string password, string salt)
         {
-            string enc = s;
+            string enc = null;
             try
             {
                 // First establish rijndael encryption environment

@@ -7,13 +7,21 @@ namespace NorleRio
     /// </summary>
     public static class myFile
     {
-        public static void WriteAllText(string file, string data, Encoding enc)
+        /// <summary>
+        /// False means the write failed.
+        /// </summary>
+        public static bool WriteAllText(string file, string data, Encoding enc)
         {
+            bool rc = true;
             try
             {
                 System.IO.File.WriteAllText(file, data, enc);
             }
-            catch { }
+            catch
+            {
+                rc = false;
+            }
+            return rc;
         }
 
         public static bool Exists(string Filename)
@@ -57,8 +65,7 @@ namespace NorleRio
         }
 
         /// <summary>
-        /// With mkUnique, a taken a.txt becomes a_1.txt, then a_2.txt; the returned name is the
-        /// target even when the move failed.
+        /// With mkUnique, a taken a.txt becomes a_1.txt, then a_2.txt; null means the move failed.
         /// </summary>
         public static string Move(string fFilename, string tFilename, bool mkUnique, bool overwrite)
         {
@@ -81,7 +88,10 @@ namespace NorleRio
                 }
                 System.IO.File.Move(fFilename, tFilename);
             }
-            catch { }
+            catch
+            {
+                tFilename = null;
+            }
             return tFilename;
         }
 

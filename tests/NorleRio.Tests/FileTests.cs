@@ -64,6 +64,8 @@ public class FileTests : IDisposable
         Assert.Equal("data", File.ReadAllText(In("a_1.txt")));
         Assert.Equal(In("none.txt"), myFile.BackUp(In("none.txt")));
         Assert.False(myFile.Copy(In("none.txt"), In("b.txt")));
+        Assert.False(myFile.WriteAllText(Path.Combine(In("nodir"), "b.txt"), "x", Encoding.UTF8));
+        Assert.Null(myFile.Move(In("a.txt"), Path.Combine(In("nodir"), "a.txt"), false));
         Assert.Empty(myDirectory.GetFiles(In("nodir")));
         myDirectory.Delete(dir);
         Assert.True(myDirectory.Exists(dir));
@@ -77,17 +79,16 @@ public class FileTests : IDisposable
         t.Columns.Add("b");
         t.Rows.Add(1, "x");
         t.Rows.Add(2, DBNull.Value);
+        t.Rows.Add(3, "y, \"z\"\nw");
         string name = Export.ExportCSV(t, dir);
         Assert.EndsWith(".csv", name);
-        Assert.Equal(new[] { "a,b", "1,x", "2," }, File.ReadAllLines(In(name)));
+        Assert.Equal(new[] { "a,b", "1,x", "2,", "3,\"y, \"\"z\"\"", "w\"" }, File.ReadAllLines(In(name)));
     }
 
     [Fact]
-    public void ExportCSV_ToAMissingFolderStillReturnsAName()
+    public void ExportCSV_ToAMissingFolderReturnsNull()
     {
-        string name = Export.ExportCSV(new DataTable(), In("nodir"));
-        Assert.EndsWith(".csv", name);
-        Assert.False(File.Exists(In(Path.Combine("nodir", name))));
+        Assert.Null(Export.ExportCSV(new DataTable(), In("nodir")));
     }
 
     [Fact]
@@ -99,6 +100,7 @@ public class FileTests : IDisposable
         Assert.Equal("abc", myEncoder.Decrypt(myEncoder.Encrypt("abc", "pw", "salty"), "pw", "salty"));
         Assert.NotEqual("abc", myEncoder.Decrypt(myEncoder.Encrypt("abc", "pw"), "other"));
         Assert.Equal("not base64!", myEncoder.Decrypt("not base64!"));
+        Assert.Null(myEncoder.Encrypt("abc", "pw", "ab"));
     }
 
     [Fact]

@@ -37,10 +37,8 @@ public class SqlHelperTests
         w.Clear(true);
         w.Add("id", new List<int> { 1, 2, 3 });
         w.Add("acct", new List<string> { "A", "B'C" }, true);
-        w.Add("qty", 5);
-        w.Add("qty", 9);
-        w.SetCompare(2, ">=");
-        w.SetCompare(3, "<");
+        w.SetCompare(w.Add("qty", 5), ">=");
+        w.SetCompare(w.Add("qty", 9), "<");
         w.Add("date_recvd", (string)null);
         Assert.Equal("WHERE id in (1,2,3) and acct in ('A','B''C') and qty>=5 and qty<9 and date_recvd is null",
             w.BuildWhere("WHERE"));
@@ -81,7 +79,7 @@ public class SqlHelperTests
     public void SecondAddOfAColumnIsIgnoredOutsideWhere()
     {
         SqlHelper q = new SqlHelper(SqlHelper.dbType.Oracle);
-        Assert.Equal(1, q.Add("name", "a"));
+        Assert.Equal(0, q.Add("name", "a"));
         Assert.Equal(0, q.Add("NAME", "b"));
         q.Change("name", "c");
         Assert.Equal("SET name='c'", q.BuildUpdate("").Trim());
