@@ -86,7 +86,7 @@ namespace NorleRio
                 }
                 // A DateTime becomes whole milliseconds since DateTime.MinValue, because 10,000
                 // ticks make one millisecond; the integer division drops any sub-millisecond part.
-                if (o is DateTime) { return ((DateTime)o).Ticks / 10000; }
+                if (o is DateTime) { return ((DateTime)o).Ticks / TimeSpan.TicksPerMillisecond; }
                 return Convert.ToDecimal(o);
             }
             catch { return def; }
@@ -110,7 +110,7 @@ namespace NorleRio
                 }
                 // Same millisecond count as ToDecimal; the division is done on long ticks before
                 // widening, so the result is always a whole number.
-                if (o is DateTime) { return ((DateTime)o).Ticks / 10000; }
+                if (o is DateTime) { return ((DateTime)o).Ticks / TimeSpan.TicksPerMillisecond; }
                 return Convert.ToDouble(o);
             }
             catch { return def; }
@@ -139,7 +139,7 @@ namespace NorleRio
                 // A DateTime becomes whole minutes since DateTime.MinValue, since 600,000,000
                 // ticks make one minute. The cast to int wraps for dates after roughly 4083 years,
                 // because int.MaxValue minutes is about 4,083 years.
-                if (o is DateTime) { return (int)(((DateTime)o).Ticks / 600000000); }
+                if (o is DateTime) { return (int)(((DateTime)o).Ticks / TimeSpan.TicksPerMinute); }
                 else if (o is double)
                 {   // This is how we should do it...
                     // Out-of-range doubles are clamped to the int limits instead of throwing, so
@@ -155,7 +155,7 @@ namespace NorleRio
         /// <summary>
         /// Packs the first three characters into a number, each taking one base-256 place; shorter
         /// strings are padded on the right with zero places. For example, "AB" gives (65*256 +
-        /// 66)*256 = 4342272.
+        /// 66)*256 = 4276736.
         /// </summary>
         public static long AsciiToInt(object o)
         {
@@ -176,7 +176,7 @@ namespace NorleRio
                     foreach (char ch in s)
                     {
                         val *= 256;
-                        val += (int)ch;
+                        val += ch;
                         // Stops after three characters, so only the first three count and the
                         // result stays below 2^24 for 8-bit characters.
                         if (++c > 2) { break; }
@@ -239,7 +239,7 @@ namespace NorleRio
                 if (o is bool) { return ((bool)o) ? 1 : 0; }
                 // DateTime gives whole minutes since DateTime.MinValue, matching ToInt32 but with
                 // no wraparound.
-                if (o is DateTime) { return ((DateTime)o).Ticks / 600000000; }
+                if (o is DateTime) { return ((DateTime)o).Ticks / TimeSpan.TicksPerMinute; }
                 else if (o is double)
                 {	// This is how we SHOULD do it...
                     // Doubles beyond the long range clamp to long.MaxValue or long.MinValue
@@ -295,15 +295,13 @@ namespace NorleRio
                 // DateTime-to-double conversion above.
                 if (o is double)
                 {
-                    DateTime dt = System.DateTime.MinValue;
-                    return dt.AddMilliseconds((double)o);
+                    return DateTime.MinValue.AddMilliseconds((double)o);
                 }
                 // An int is read as minutes after DateTime.MinValue, which reverses the
                 // DateTime-to-int conversion above.
                 if (o is int)
                 {
-                    DateTime dt = System.DateTime.MinValue;
-                    return dt.AddMinutes((int)o);
+                    return DateTime.MinValue.AddMinutes((int)o);
                 }
                 if (o is DateTime) { return (DateTime)o; }
                 // Any other type, for example long or decimal, returns the default.
@@ -338,8 +336,7 @@ namespace NorleRio
             DateTime tm = ToDateTime(time, DateTime.MinValue, FMT);
             // Only the time of day is kept from the parse, and it is placed on the date part of
             // the given date.
-            tm = date.Date.Add(tm.TimeOfDay);
-            return tm;
+            return date.Date.Add(tm.TimeOfDay);
         }
 
         public static byte[] ToByteArray(object o)
@@ -423,11 +420,11 @@ namespace NorleRio
         /// </summary>
         public static int ParseNibble(char c)
         {
-            if (c >= '0' && c <= '9') { return ((int)c - (int)'0'); }
+            if (c >= '0' && c <= '9') { return (c - '0'); }
             // Clearing bit 5 folds lowercase letters to uppercase. Any character that is not a hex
             // digit counts as 0 rather than failing.
             c = (char)(c & ~32);
-            if (c >= 'A' && c <= 'F') { return ((int)c - (int)'A' + 10); }
+            if (c >= 'A' && c <= 'F') { return (c - 'A' + 10); }
             return 0;
         }
 
