@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data.SqlClient;
 using System.Text;
 using System.Data;
 using System.Collections;
@@ -324,12 +323,11 @@ namespace NorleRio
                             }
                             else
                             {
-                                string s1 = v;
                                 int pn = v.IndexOf('.'); //search for decimal point
                                 // With no point the whole value is the integer part.
                                 if (pn == -1)
                                 {
-                                    pn = s1.Length;
+                                    pn = v.Length;
                                 }
                                 if (pn > dec)
                                 {
@@ -894,7 +892,7 @@ namespace NorleRio
 
         public string BuildWhere(string prefix, string suffix)
         {
-            string andor, compare;
+            string compare;
             StringBuilder sb = new StringBuilder("");
             if (prefix.Length > 0)
             {
@@ -904,8 +902,7 @@ namespace NorleRio
             {
                 if (i != 0)
                 {
-                    andor = "and";
-                    sb.Append(" " + andor + " ");
+                    sb.Append(" and ");
                 }
 
                 if (ValueList[i] is ArrayList)

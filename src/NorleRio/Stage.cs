@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 
 namespace NorleRio
 {
@@ -76,8 +75,7 @@ namespace NorleRio
                     stmt.DoSQL("SELECT object_hdr_seq.NEXTVAL AS id FROM dual");
                     int id = stmt.ifetch("id");
                     query.Add("id", id);
-                    string sql = query.BuildInsert("insert into object_hdr");
-                    stmt.DoSQL(sql);
+                    stmt.DoSQL(query.BuildInsert("insert into object_hdr"));
                     if (stmt.LastError != string.Empty)
                     {
                         errMess = string.Format("SQL Insert Err: {0}", stmt.LastError);
@@ -87,8 +85,7 @@ namespace NorleRio
                         success = true;
                         // rupdate.exe, when present, takes seq_no 1, so update.exe is always last.
                         int seqNo = 1;
-                        string fn = dInfo.Path + @"\rupdate.exe";
-                        if (File.Exists(fn))
+                        if (File.Exists(dInfo.Path + @"\rupdate.exe"))
                             AddDetail("rupdate.exe", seqNo++, id);
                         AddDetail("update.exe", seqNo, id);
                     }
@@ -116,7 +113,7 @@ namespace NorleRio
             }
             if (items.Count > 0)
             {
-                string ids = string.Join(",", items.ToArray());
+                string ids = string.Join(",", items);
                 // Detail rows are deleted before the headers they reference.
                 stmt.DoSQLFormat("DELETE FROM object_det WHERE hdr_id in ({0})", ids);
                 stmt.DoSQLFormat("DELETE FROM object_hdr WHERE id in ({0})", ids);
