@@ -8,7 +8,7 @@ namespace NorleRio
     /// <summary>
     /// Buffers stamped lines in memory and appends them to the log file in batches.
     /// </summary>
-    public class MessLog : TList<string>
+    public class MessLog : List<string>
     {
         private const string DATEFORMAT = "HH:mm:ss.fff dd/MM/yy";
         private string fLogFileName;
