@@ -12,18 +12,18 @@ namespace NorleRio
             string name = System.IO.Path.GetTempFileName();
             myFile.Delete(name);
             if (!aPath.EndsWith("\\")) aPath += "\\";
-            String filepath = System.IO.Path.GetFileNameWithoutExtension(name) + ".csv";
+            string fileName = System.IO.Path.GetFileNameWithoutExtension(name) + ".csv";
 
             try
             {
                 // A second backslash is added to the path, which was already given a trailing one;
                 // Windows treats the doubled separator as one.
-                if (myFile.Exists(aPath + @"\" + filepath))
+                if (myFile.Exists(aPath + @"\" + fileName))
                 {
-                    myFile.Delete(aPath + @"\" + filepath);
+                    myFile.Delete(aPath + @"\" + fileName);
                 }
                 #region Export Grid to CSV
-                System.IO.FileStream fs = new System.IO.FileStream(aPath + @"\" + filepath, System.IO.FileMode.OpenOrCreate);
+                System.IO.FileStream fs = new System.IO.FileStream(aPath + @"\" + fileName, System.IO.FileMode.OpenOrCreate);
                 try
                 {
                     System.IO.StreamWriter sw = new System.IO.StreamWriter(fs);
@@ -66,10 +66,10 @@ namespace NorleRio
             }
             catch
             {
-                filepath = null;
+                fileName = null;
             }
             // Only the file name is returned, not the full path; null when no file was written.
-            return filepath;
+            return fileName;
         }
 
         private static string CsvField(string value)

@@ -24,12 +24,10 @@ namespace StageOne
             dtpStartDate.Value = DateTime.Now.Date;
             // Each subdirectory of the configured path becomes one selectable object; files in
             // that path are not listed.
-            string[] sa = Directory.GetDirectories(Properties.Settings.Default.ObjectDPath);
             List<DirInfo> objs = new List<DirInfo>();
-            DirInfo di;
-            foreach (string s in sa)
+            foreach (string s in Directory.GetDirectories(Properties.Settings.Default.ObjectDPath))
             {
-                di = new DirInfo();
+                DirInfo di = new DirInfo();
                 di.FileName = Path.GetFileName(s);
                 di.Path = s;
                 objs.Add(di);
