@@ -92,7 +92,7 @@ public class FileTests : IDisposable
     }
 
     [Fact]
-    public void Encoder_RoundTripsAndReturnsBadInputUnchanged()
+    public void Encoder_RoundTripsDecryptKeepsBadInputEncryptGivesNull()
     {
         string enc = myEncoder.Encrypt("secret text");
         Assert.NotEqual("secret text", enc);
